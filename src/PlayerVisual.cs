@@ -1,0 +1,22 @@
+using UnityEngine;
+
+
+public class PlayerVisual : MonoBehaviour
+{
+    [SerializeField] private Transform body;
+
+    private void Awake()
+    {
+        
+    }
+    public void SetPlayerOutLook(GameObject newPlayerBody, int characterIndex = 0)
+    {
+        // Destroy takes effect at the end of the frame, so the old body sits beside the new one
+        // until then.
+        for (int i = body.childCount - 1; i >= 0; i--)
+        {
+            Destroy(body.GetChild(i).gameObject);
+        }
+        GameObject outlook = Instantiate(newPlayerBody, body);
+    }
+}
