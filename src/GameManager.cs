@@ -1,0 +1,37 @@
+using Unity.Netcode;
+using UnityEngine;
+
+public class GameManager : NetworkBehaviour
+{
+    public static GameManager Instance { get; private set; }
+
+    [SerializeField] private Transform playerPrefab;
+
+    /// <summary>
+    /// The local player's name: the lobby name until the start screen sets another.
+    /// </summary>
+    public string nickName;
+
+    private void Awake()
+    {
+        Instance = this;
+        nickName = GameMultyPlayer.Instance.GetPlayerName();
+    }
+
+    public override void OnNetworkSpawn()
+    {
+        if (!IsServer)
+            return;
+        foreach (ulong clientId in NetworkManager.Singleton.ConnectedClientsIds)
+        {
+            SpawnPlayer(clientId);
+        }
+        NetworkManager.Singleton.OnClientConnectedCallback += SpawnPlayer;
+    }
+
+    private void SpawnPlayer(ulong clientId)
+    {
+        Transform playerTransform = Instantiate(playerPrefab);
+        playerTransform.GetComponent<NetworkObject>().SpawnAsPlayerObject(clientId, true);
+    }
+}

@@ -1,0 +1,26 @@
+using Unity.Netcode;
+using UnityEngine.SceneManagement;
+
+public static class Loader
+{
+    public enum Scene
+    {
+        Start,
+        Lobby,
+        Room,
+        Game
+    }
+
+    public static void Load(Scene targetScene)
+    {
+        SceneManager.LoadScene(targetScene.ToString());
+    }
+
+    /// <summary>
+    /// Loads through the network so every connected player follows.
+    /// </summary>
+    public static void LoadNetwork(Scene targetScene)
+    {
+        NetworkManager.Singleton.SceneManager.LoadScene(targetScene.ToString(), LoadSceneMode.Single);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// A team's spawn point.
+/// </summary>
+public class Power : MonoBehaviour
+{
+    [SerializeField] private float spawnRange = 3f;
+
+    public Vector3 GetSpawnPosition()
+    {
+        return transform.position + new Vector3(Random.Range(-spawnRange, spawnRange), 0f, Random.Range(-spawnRange, spawnRange));
+    }
+}
