@@ -1,8 +1,19 @@
 // Stand-in for the engine's UI (UnityEngine.UI, TMPro), its input package (UnityEngine.InputSystem)
-// and the fixed strings of Unity.Collections: buttons with click listeners, text fields, input fields
+// the fixed strings of Unity.Collections, and scene loading (UnityEngine.SceneManagement): buttons with click listeners, text fields, input fields
 // that keep to their character limit, and action maps by name. Nothing is drawn.
 using System;
 using UnityEngine;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+    public struct Scene { public string name; }
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) => Engine.pending = sceneName;
+        public static Scene GetActiveScene() => new Scene { name = Engine.scene };
+    }
+}
 
 namespace UnityEngine.UI
 {
