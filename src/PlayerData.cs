@@ -19,5 +19,6 @@ public partial struct PlayerData : System.IEquatable<PlayerData> , INetworkSeria
         serializer.SerializeValue(ref bodyId);
         serializer.SerializeValue(ref playerName);
         serializer.SerializeValue(ref playerId);
+        serializer.SerializeValue(ref playerTeam);
     }
 }

@@ -12,6 +12,6 @@ public class PlayerUIManager : MonoBehaviour
 
     public void SetNameUI(FixedString32Bytes name)
     {
-
+        T_nickName.text = name.ToString();
     }
 }

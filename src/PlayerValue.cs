@@ -71,8 +71,9 @@ public class PlayerValue : NetworkBehaviour
         playerTeam.Value = GameMultyPlayer.Instance.GetPlayerDataFromClientId(OwnerClientId).playerTeam;
         if (IsOwner)
         {
-            // Only the owner fills the name UI from the current value here; later changes arrive
-            // through OnNickNameChang.
+            // Only the owner writes its name and fills the name UI from the current value here;
+            // later changes arrive through OnNickNameChang.
+            nickName.Value = GameManager.Instance.nickName;
             playerUI.SetNameUI(nickName.Value);
         }
     }
