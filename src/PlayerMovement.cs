@@ -43,7 +43,7 @@ public class PlayerMovement : NetworkBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        playerInput = FindObjectOfType<Player_Input>();
+        playerInput = GetComponent<Player_Input>();
         rb = GetComponent<Rigidbody>();
         characterController = GetComponent<CharacterController>();     
         playerAnimation = GetComponent<PlayerAnimation>();
