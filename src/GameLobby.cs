@@ -7,9 +7,6 @@ using Unity.Services.Lobbies;
 using Unity.Services.Lobbies.Models;
 using UnityEngine;
 
-/// <summary>
-/// Kept across scenes: signs in, creates, lists, joins and leaves the online lobbies.
-/// </summary>
 public class GameLobby : MonoBehaviour
 {
     private const float LIST_LOBBIES_TIMER_MAX = 3f;
@@ -111,18 +108,13 @@ public class GameLobby : MonoBehaviour
         return joinedLobby;
     }
 
-    public void KickPlayer(string playerId)
-    {
-        RemovePlayer(playerId);
-    }
-
     public void LeaveLobby()
     {
-        RemovePlayer(AuthenticationService.Instance.PlayerId);
+        KickPlayer(AuthenticationService.Instance.PlayerId);
         joinedLobby = null;
     }
 
-    private async void RemovePlayer(string playerId)
+    public async void KickPlayer(string playerId)
     {
         if (joinedLobby == null)
             return;

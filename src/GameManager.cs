@@ -7,9 +7,6 @@ public class GameManager : NetworkBehaviour
 
     [SerializeField] private Transform playerPrefab;
 
-    /// <summary>
-    /// The local player's name: the lobby name until the start screen sets another.
-    /// </summary>
     public string nickName;
 
     private void Awake()

@@ -4,9 +4,6 @@ using Unity.Netcode;
 using Unity.Services.Authentication;
 using UnityEngine;
 
-/// <summary>
-/// Kept across scenes: the players' data list, their names and bodies, and the network start.
-/// </summary>
 public class GameMultyPlayer : NetworkBehaviour
 {
     public const int MAX_PLAYER_AMOUNT = 4;
@@ -37,7 +34,6 @@ public class GameMultyPlayer : NetworkBehaviour
 
     public override void OnNetworkSpawn()
     {
-        // Spawned whoever started the network, so the server's list follows every connection.
         if (IsServer)
         {
             NetworkManager.OnClientConnectedCallback += NetworkManager_Server_OnClientConnectedCallback;
@@ -85,14 +81,12 @@ public class GameMultyPlayer : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     private void SetPlayerInfoServerRpc(string playerName, string playerId, ServerRpcParams serverRpcParams = default)
     {
-        // A client whose server is elsewhere holds no list entry for itself.
-        int playerDataIndex = GetPlayerDataIndexFromClientId(serverRpcParams.Receive.SenderClientId);
-        if (playerDataIndex < 0)
-            return;
-        PlayerData playerData = playerDataNetworkList[playerDataIndex];
-        playerData.playerName = playerName;
-        playerData.playerId = playerId;
-        playerDataNetworkList[playerDataIndex] = playerData;
+        ChangePlayerData(serverRpcParams.Receive.SenderClientId, playerData =>
+        {
+            playerData.playerName = playerName;
+            playerData.playerId = playerId;
+            return playerData;
+        });
     }
 
     public void ChangePlayerBodyId(int bodyId)
@@ -103,12 +97,21 @@ public class GameMultyPlayer : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     private void ChangePlayerBodyIdServerRpc(int bodyId, ServerRpcParams serverRpcParams = default)
     {
-        int playerDataIndex = GetPlayerDataIndexFromClientId(serverRpcParams.Receive.SenderClientId);
-        if (playerDataIndex < 0)
-            return;
-        PlayerData playerData = playerDataNetworkList[playerDataIndex];
-        playerData.bodyId = bodyId;
-        playerDataNetworkList[playerDataIndex] = playerData;
+        ChangePlayerData(serverRpcParams.Receive.SenderClientId, playerData =>
+        {
+            playerData.bodyId = bodyId;
+            return playerData;
+        });
+    }
+
+    private void ChangePlayerData(ulong clientId, Func<PlayerData, PlayerData> change)
+    {
+        // A client whose server is elsewhere holds no list entry for itself.
+        int playerDataIndex = GetPlayerDataIndexFromClientId(clientId);
+        if (playerDataIndex >= 0)
+        {
+            playerDataNetworkList[playerDataIndex] = change(playerDataNetworkList[playerDataIndex]);
+        }
     }
 
     public void KickPlayer(ulong clientId)
@@ -131,7 +134,7 @@ public class GameMultyPlayer : NetworkBehaviour
         return GetPlayerDataFromClientId(NetworkManager.Singleton.LocalClientId);
     }
 
-    public int GetPlayerDataIndexFromClientId(ulong clientId)
+    private int GetPlayerDataIndexFromClientId(ulong clientId)
     {
         for (int i = 0; i < playerDataNetworkList.Count; i++)
         {

@@ -16,9 +16,6 @@ public static class Loader
         SceneManager.LoadScene(targetScene.ToString());
     }
 
-    /// <summary>
-    /// Loads through the network so every connected player follows.
-    /// </summary>
     public static void LoadNetwork(Scene targetScene)
     {
         NetworkManager.Singleton.SceneManager.LoadScene(targetScene.ToString(), LoadSceneMode.Single);

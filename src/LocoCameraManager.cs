@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The player's camera, a child of the player: the mouse turns the player (yaw) and the camera (pitch).
-/// </summary>
 public class LocoCameraManager : MonoBehaviour
 {
     [SerializeField] private float rotateSpeed = 200f;

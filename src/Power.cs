@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A team's spawn point.
-/// </summary>
 public class Power : MonoBehaviour
 {
     [SerializeField] private float spawnRange = 3f;

@@ -1,9 +1,6 @@
-// Stand-in for the engine's network package (Unity.Netcode), for one process: this machine is the
-// host, or a client whose server is elsewhere. RPCs are plain calls, network variables and lists live
-// here (a list's values pass through their NetworkSerialize, as a client would receive them), and the
-// host can have another machine's client connect or this client's link to its server drop. No sockets.
+// Stand-in for the engine's network package (Unity.Netcode) in one process, host or client: RPCs are
+// plain calls, list values pass through NetworkSerialize. No sockets.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -13,15 +10,10 @@ namespace Unity.Netcode;
 
 public class ServerRpcAttribute : Attribute { public bool RequireOwnership = true; }
 public class ClientRpcAttribute : Attribute { }
-
 public struct ServerRpcParams { public ServerRpcReceiveParams Receive; }
-public struct ServerRpcReceiveParams
-{
-    public ulong SenderClientId => NetworkManager.Singleton ? NetworkManager.Singleton.LocalClientId : 0;
-}
+public struct ServerRpcReceiveParams { public ulong SenderClientId => NetworkManager.Singleton ? NetworkManager.Singleton.LocalClientId : 0; }
 public struct ClientRpcParams { public ClientRpcSendParams Send; }
 public struct ClientRpcSendParams { public IReadOnlyList<ulong> TargetClientIds; }
-
 public enum NetworkVariableReadPermission { Everyone, Owner }
 public enum NetworkVariableWritePermission { Server, Owner }
 
@@ -30,41 +22,27 @@ public class NetworkVariable<T>
     public delegate void OnValueChangedDelegate(T previousValue, T newValue);
     public OnValueChangedDelegate OnValueChanged;
     T value;
-    public NetworkVariable(T value = default, NetworkVariableReadPermission readPerm = NetworkVariableReadPermission.Everyone,
-        NetworkVariableWritePermission writePerm = NetworkVariableWritePermission.Server) { this.value = value; }
+    public NetworkVariable(T value = default, NetworkVariableReadPermission readPerm = default, NetworkVariableWritePermission writePerm = default) => this.value = value;
     public T Value
     {
         get => value;
         set
         {
-            if (EqualityComparer<T>.Default.Equals(this.value, value)) return;
             T previous = this.value;
             this.value = value;
-            OnValueChanged?.Invoke(previous, value);
+            if (!EqualityComparer<T>.Default.Equals(previous, value)) OnValueChanged?.Invoke(previous, value);
         }
     }
 }
 
-public interface IReaderWriter
-{
-    bool IsReader { get; }
-    void SerializeValue<V>(ref V value);
-}
+public interface IReaderWriter { }
+public struct ValueBuffer : IReaderWriter { }
 
 public class BufferSerializer<T> where T : IReaderWriter
 {
-    readonly T readerWriter;
-    public BufferSerializer(T readerWriter) { this.readerWriter = readerWriter; }
-    public bool IsReader => readerWriter.IsReader;
-    public void SerializeValue<V>(ref V value) => readerWriter.SerializeValue(ref value);
-}
-
-// Keeps what one NetworkSerialize writes, in order, for the next to read back.
-public class ValueBuffer : IReaderWriter
-{
-    readonly List<object> values = new List<object>();
+    readonly List<object> values = new();
     int next;
-    public bool IsReader { get; set; }
+    public bool IsReader { get; internal set; }
     public void SerializeValue<V>(ref V value)
     {
         if (IsReader) value = (V)values[next++];
@@ -72,40 +50,28 @@ public class ValueBuffer : IReaderWriter
     }
 }
 
-public interface INetworkSerializable
-{
-    void NetworkSerialize<T>(BufferSerializer<T> serializer) where T : IReaderWriter;
-}
+public interface INetworkSerializable { void NetworkSerialize<T>(BufferSerializer<T> serializer) where T : IReaderWriter; }
+public struct NetworkListEvent<T> { public T Value; }
 
-public struct NetworkListEvent<T> { public T Value; public int Index; }
-
-public class NetworkList<T> : IEnumerable<T> where T : struct, IEquatable<T>, INetworkSerializable
+public class NetworkList<T> where T : struct, IEquatable<T>, INetworkSerializable
 {
-    public delegate void OnListChangedDelegate(NetworkListEvent<T> changeEvent);
-    public event OnListChangedDelegate OnListChanged;
-    readonly List<T> list = new List<T>();
+    public event Action<NetworkListEvent<T>> OnListChanged;
+    readonly List<T> list = new();
     public int Count => list.Count;
-    public T this[int index]
-    {
-        get => list[index];
-        set { list[index] = Received(value); Changed(index, list[index]); }
-    }
-    public void Add(T item) { list.Add(Received(item)); Changed(list.Count - 1, list[list.Count - 1]); }
-    public void RemoveAt(int index) { T item = list[index]; list.RemoveAt(index); Changed(index, item); }
-    void Changed(int index, T item) => OnListChanged?.Invoke(new NetworkListEvent<T> { Value = item, Index = index });
+    public T this[int index] { get => list[index]; set => Changed(list[index] = Received(value)); }
+    public void Add(T item) { list.Add(Received(item)); Changed(item); }
+    public void RemoveAt(int index) { T item = list[index]; list.RemoveAt(index); Changed(item); }
+    void Changed(T item) => OnListChanged?.Invoke(new NetworkListEvent<T> { Value = item });
 
     static T Received(T value)
     {
-        var buffer = new ValueBuffer();
-        value.NetworkSerialize(new BufferSerializer<ValueBuffer>(buffer));
+        var buffer = new BufferSerializer<ValueBuffer>();
+        value.NetworkSerialize(buffer);
         buffer.IsReader = true;
         T received = default;
-        received.NetworkSerialize(new BufferSerializer<ValueBuffer>(buffer));
+        received.NetworkSerialize(buffer);
         return received;
     }
-
-    public IEnumerator<T> GetEnumerator() => list.GetEnumerator();
-    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
 
 public class NetworkSceneManager
@@ -120,47 +86,37 @@ public class NetworkManager : MonoBehaviour
     public event Action<ulong> OnClientConnectedCallback, OnClientDisconnectCallback;
     public bool IsServer { get; private set; }
     public bool IsClient { get; private set; }
-    public bool IsListening { get; private set; }
+    public bool IsListening => IsClient;
     public ulong LocalClientId { get; set; }
-    readonly List<ulong> clients = new List<ulong>();
+    readonly List<ulong> clients = new();
     public IReadOnlyList<ulong> ConnectedClientsIds => clients;
-    public NetworkSceneManager SceneManager { get; } = new NetworkSceneManager();
+    public NetworkSceneManager SceneManager { get; } = new();
     ulong nextClientId = 1;
 
-    private void Awake()
-    {
-        Singleton = this;
-        DontDestroyOnLoad(gameObject);
-    }
+    private void Awake() => DontDestroyOnLoad((Singleton = this).gameObject);
     private void OnDestroy() { if (Singleton == this) Singleton = null; }
 
-    public bool StartHost()
-    {
-        IsServer = true;
-        return Begin(ServerClientId);
-    }
+    public bool StartHost() => Begin(IsServer = true);
+    public bool StartClient() => Begin(false);
 
-    // The server is elsewhere and gives this client the next id.
-    public bool StartClient() => Begin(nextClientId++);
-
-    bool Begin(ulong localClientId)
+    bool Begin(bool host)
     {
-        IsClient = IsListening = true;
-        LocalClientId = localClientId;
+        IsClient = true;
+        LocalClientId = host ? ServerClientId : nextClientId++;
         SpawnScene();
-        Connect(localClientId);
-        return true;
+        return Connect(LocalClientId);
     }
 
-    void Connect(ulong clientId)
+    bool Connect(ulong clientId)
     {
         clients.Add(clientId);
         OnClientConnectedCallback?.Invoke(clientId);
+        return true;
     }
 
     public void Shutdown()
     {
-        IsServer = IsClient = IsListening = false;
+        IsServer = IsClient = false;
         clients.Clear();
     }
 
@@ -171,27 +127,19 @@ public class NetworkManager : MonoBehaviour
         OnClientDisconnectCallback?.Invoke(clientId);
     }
 
-    // The host's part: another machine's client connects to this host.
-    public ulong ConnectRemoteClient()
-    {
-        if (!IsServer) throw new InvalidOperationException("Only a running host takes connections");
-        ulong clientId = nextClientId++;
-        Connect(clientId);
-        return clientId;
-    }
+    // The host's part: another machine connects, or this client loses its server.
+    public ulong ConnectRemoteClient() => IsServer && Connect(nextClientId) ? nextClientId++ : throw new InvalidOperationException("No host is running");
 
-    // The host's part: this client's link to its server ends.
     public void DropServerLink()
     {
-        if (IsServer || !IsClient) throw new InvalidOperationException("Only a client has a link to a server");
+        if (IsServer || !IsClient) throw new InvalidOperationException("No link to a server");
         Shutdown();
         OnClientDisconnectCallback?.Invoke(ServerClientId);
     }
 
     internal void SpawnScene()
     {
-        if (!IsListening) return;
-        foreach (var n in Engine.All<NetworkObject>().Where(n => !n.IsSpawned)) n.Spawn();
+        if (IsListening) Engine.All<NetworkObject>().Where(n => !n.IsSpawned).ToList().ForEach(n => n.Spawn());
     }
 }
 
@@ -201,7 +149,7 @@ public class NetworkObject : MonoBehaviour
     public bool IsSpawned { get; private set; }
     public bool IsPlayerObject { get; private set; }
 
-    public void Spawn(bool destroyWithScene = false)
+    public void Spawn()
     {
         IsSpawned = true;
         foreach (var b in gameObject.comps.OfType<NetworkBehaviour>().ToList()) Engine.Call(b, "OnNetworkSpawn");
@@ -209,9 +157,8 @@ public class NetworkObject : MonoBehaviour
 
     public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false)
     {
-        OwnerClientId = clientId;
-        IsPlayerObject = true;
-        Spawn(destroyWithScene);
+        (OwnerClientId, IsPlayerObject) = (clientId, true);
+        Spawn();
     }
 }
 

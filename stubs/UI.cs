@@ -1,12 +1,10 @@
-// Stand-in for the engine's UI (UnityEngine.UI, TMPro), its input package (UnityEngine.InputSystem)
-// the fixed strings of Unity.Collections, and scene loading (UnityEngine.SceneManagement): buttons with click listeners, text fields, input fields
-// that keep to their character limit, and action maps by name. Nothing is drawn.
+// Stand-in for the engine's scene loading, UI, TMPro, input package and fixed strings. Nothing is drawn.
 using System;
 using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
     public struct Scene { public string name; }
     public static class SceneManager
     {
@@ -17,10 +15,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.UI
 {
-    public class Button : Behaviour
-    {
-        public UnityEvent onClick { get; } = new UnityEvent();
-    }
+    public class Button : Behaviour { public UnityEvent onClick { get; } = new(); }
     public class Image : Behaviour { }
     public class Text : Behaviour { public string text; }
 }
@@ -34,13 +29,12 @@ namespace TMPro
     {
         [SerializeField] private string m_Text = "";
         public int characterLimit;
-        public UnityEvent<string> onValueChanged { get; } = new UnityEvent<string>();
+        public UnityEvent<string> onValueChanged { get; } = new();
         public string text
         {
             get => m_Text;
             set
             {
-                value ??= "";
                 if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
                 if (value == m_Text) return;
                 m_Text = value;
@@ -76,18 +70,16 @@ namespace Unity.Collections
 {
     public struct FixedString32Bytes : IEquatable<FixedString32Bytes>
     {
-        readonly string value;
-        public FixedString32Bytes(string source) { value = source ?? ""; }
-        public static implicit operator FixedString32Bytes(string s) => new FixedString32Bytes(s);
+        string value;
+        public static implicit operator FixedString32Bytes(string s) => new() { value = s };
         public bool Equals(FixedString32Bytes other) => ToString() == other.ToString();
         public override string ToString() => value ?? "";
     }
 
     public struct FixedString64Bytes : IEquatable<FixedString64Bytes>
     {
-        readonly string value;
-        public FixedString64Bytes(string source) { value = source ?? ""; }
-        public static implicit operator FixedString64Bytes(string s) => new FixedString64Bytes(s);
+        string value;
+        public static implicit operator FixedString64Bytes(string s) => new() { value = s };
         public bool Equals(FixedString64Bytes other) => ToString() == other.ToString();
         public override string ToString() => value ?? "";
     }
