@@ -1,5 +1,4 @@
-// The engine's part for a console: lays out each scene that the scripts load (blank placeholders for
-// art), runs the frames and passes typed clicks, keys and mouse moves to the scripts.
+// The engine's part for a console: builds the scenes, runs the frames, passes typed input.
 using System;
 using System.IO;
 using System.Linq;
@@ -19,11 +18,17 @@ public static partial class Program
 
     public static void Run(TextReader input, string scene)
     {
+        Open(scene);
+        for (string line; !Engine.quit && (line = input.ReadLine()) != null;) Command(line);
+    }
+
+    public static void Open(string scene)
+    {
         Engine.Reset();
         Engine.build = Build;
-        Engine.Load(scene);
+        SceneManager.LoadScene(scene);
+        Engine.EndFrame();
         Frame();
-        for (string line; !Engine.quit && (line = input.ReadLine()) != null;) Command(line);
     }
 
     static void Frame()
@@ -32,7 +37,7 @@ public static partial class Program
         Engine.EndFrame();
     }
 
-    static void Command(string line, bool frame = true)
+    public static void Command(string line, bool frame = true)
     {
         string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string Rest(int from) => string.Join(" ", w.Skip(from));
@@ -48,20 +53,16 @@ public static partial class Program
                 case "mouse": (Input.axes["Mouse X"], Input.axes["Mouse Y"]) = (float.Parse(w[1]), float.Parse(w[2])); break;
                 case "wait": for (int i = 1; i < int.Parse(w[1]); i++) Frame(); break;
                 case "show": Show(); break;
-                case "lobby": Console.WriteLine($"Lobby {Rest(1)} published with code {LobbyService.Instance.Publish(Rest(1)).LobbyCode}"); break;
+                case "lobby": Console.WriteLine($"Lobby {Rest(1)} published, code {LobbyService.Instance.Publish(Rest(1)).LobbyCode}"); break;
                 case "connect": Console.WriteLine($"Client {network.ConnectRemoteClient()} connected"); break;
                 case "drop": network.DropServerLink(); break;
                 case "as":
-                    // Client N's own machine: its commands and its frame's scripts see N as the local
-                    // client; the host's end of the frame (scene loads, spawns) runs as the host.
+                    // Client N's machine runs the command and the frame's scripts; loads and spawns stay the host's.
                     ulong host = network.LocalClientId;
                     network.LocalClientId = ulong.Parse(w[1]);
-                    try
-                    {
-                        Command(Rest(2), false);
-                        Engine.Update();
-                    }
-                    finally { network.LocalClientId = host; }
+                    Command(Rest(2), false);
+                    Engine.Update();
+                    network.LocalClientId = host;
                     Engine.EndFrame();
                     break;
                 default: Console.WriteLine($"Unknown command: {line}"); break;
@@ -74,23 +75,20 @@ public static partial class Program
         release = null;
     }
 
-    // A button is known by its name or by the text it shows.
     static T Find<T>(string name) where T : Component =>
-        Engine.All<T>().FirstOrDefault(c => c.name == name || c.GetComponentInChildren<TMP_Text>()?.text == name)
+        Engine.All<T>().FirstOrDefault(c => c.gameObject.name == name || c.GetComponentInChildren<TMP_Text>()?.text == name)
         ?? throw new ArgumentException($"No active {typeof(T).Name} {name}");
 
-    // A key or stick reaches the local player's PlayerInput while its action map has that action.
     static void Act(string[] w)
     {
         var player = Engine.All<Player_Input>().FirstOrDefault(p => p.IsOwner && p.NetworkObject.IsPlayerObject);
         var playerInput = player ? player.GetComponent<PlayerInput>() : null;
-        if (!playerInput || playerInput.currentActionMap?.name != "PlayerNomal" || !new[] { "Move", "Jump", "Esc" }.Contains(w[1]))
+        if (!playerInput || playerInput.currentActionMap?.name != "PlayerNomal")
             throw new InvalidOperationException($"No player takes {w[1]} now");
         var action = (Action<InputAction.CallbackContext>)Delegate.CreateDelegate(typeof(Action<InputAction.CallbackContext>), player, w[1]);
         if (w[1] == "Move") action(new InputAction.CallbackContext(new Vector2(float.Parse(w[2]), float.Parse(w[3])), true));
         else
         {
-            // A key press: performed now, released after its frame.
             action(new InputAction.CallbackContext(null, true));
             release = () => action(new InputAction.CallbackContext(null, false));
         }
