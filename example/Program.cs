@@ -57,7 +57,7 @@ public static partial class Program
                 case "connect": Console.WriteLine($"Client {network.ConnectRemoteClient()} connected"); break;
                 case "drop": network.DropServerLink(); break;
                 case "as":
-                    // Client N's machine runs the command and the frame's scripts; loads and spawns stay the host's.
+                    // Client N's machine runs the command and the frame; loads and spawns stay the host's.
                     ulong host = network.LocalClientId;
                     network.LocalClientId = ulong.Parse(w[1]);
                     Command(Rest(2), false);

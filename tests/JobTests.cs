@@ -50,7 +50,7 @@ public class JobTests
         Do(CreateLobby, "Lobby");
         var old = new UnityEngine.Object[] { Net, GameMultyPlayer.Instance, GameLobby.Instance };
         var (lobby, playerId) = (GameLobby.Instance.GetRoom(), AuthenticationService.Instance.PlayerId);
-        Do("click B_ready; input Esc; click B_Leave; wait 1");
+        Do("click B_ready; input Esc; click B_Leave");
         Assert.All(old, o => Assert.True(o == null));
         Assert.Empty(lobby.Players);
         Do("click B_Start");
@@ -147,7 +147,7 @@ public class JobTests
     {
         Do(CreateLobby, "Lobby");
         var network = Net;
-        Do("click B_goStart; wait 1");
+        Do("click B_goStart");
         Assert.False(network.IsListening);
         Assert.True(network == null);
     }
