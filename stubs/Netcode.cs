@@ -51,17 +51,17 @@ public class BufferSerializer<T> where T : IReaderWriter
 }
 
 public interface INetworkSerializable { void NetworkSerialize<T>(BufferSerializer<T> serializer) where T : IReaderWriter; }
-public struct NetworkListEvent<T> { public T Value; }
+public struct NetworkListEvent<T> { }
 
 public class NetworkList<T> where T : struct, IEquatable<T>, INetworkSerializable
 {
     public event Action<NetworkListEvent<T>> OnListChanged;
     readonly List<T> list = new();
     public int Count => list.Count;
-    public T this[int index] { get => list[index]; set => Changed(list[index] = Received(value)); }
-    public void Add(T item) { list.Add(Received(item)); Changed(item); }
-    public void RemoveAt(int index) { T item = list[index]; list.RemoveAt(index); Changed(item); }
-    void Changed(T item) => OnListChanged?.Invoke(new NetworkListEvent<T> { Value = item });
+    public T this[int index] { get => list[index]; set { list[index] = Received(value); Changed(); } }
+    public void Add(T item) { list.Add(Received(item)); Changed(); }
+    public void RemoveAt(int index) { list.RemoveAt(index); Changed(); }
+    void Changed() => OnListChanged?.Invoke(new NetworkListEvent<T>());
 
     static T Received(T value)
     {

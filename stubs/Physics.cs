@@ -29,7 +29,7 @@ public static class Physics
 }
 
 [Flags] public enum CollisionFlags { None = 0, Sides = 1, Below = 4 }
-public class ControllerColliderHit { public GameObject gameObject { get; internal set; } }
+public class ControllerColliderHit { public GameObject gameObject; }
 
 public class CharacterController : Component
 {

@@ -197,7 +197,10 @@ public class JobTests
     [Fact]
     public void MoveLeansAndJumpLands()
     {
-        Do(DirectHost, "Game");
+        Do(DirectHost + "; connect", "Game");
+        float other = Players[1].transform.position.x;
+        Do("as 1 input Move 1 0");
+        Assert.Equal(other + 0.1f, Players[1].transform.position.x, 3);
         var player = Players[0].GetComponent<PlayerMovement>();
         float x = player.transform.position.x;
         Do("input Move 1 0");
