@@ -68,14 +68,15 @@ public class PlayerValue : NetworkBehaviour
 
     public override void OnNetworkSpawn()
     {
-        playerTeam.Value = GameMultyPlayer.Instance.GetPlayerDataFromClientId(OwnerClientId).playerTeam;
+        if (IsServer) playerTeam.Value = GameMultyPlayer.Instance.GetPlayerDataFromClientId(OwnerClientId).playerTeam;
         if (IsOwner)
         {
-            // Only the owner writes its name and fills the name UI from the current value here;
-            // later changes arrive through OnNickNameChang.
+            // Only the owner writes its name.
             nickName.Value = GameManager.Instance.nickName;
-            playerUI.SetNameUI(nickName.Value);
         }
+        // Every copy fills the name UI from the current value here; later changes arrive through
+        // OnNickNameChang.
+        playerUI.SetNameUI(nickName.Value);
     }
 
     public PlayerData GetPlayerData()
