@@ -10,10 +10,10 @@ public class CharacterSelectButton : MonoBehaviour
     private void Awake()
     {
         // A click only requests the change; the highlight waits for the list-changed event.
-        GetComponent<Button>().onClick.AddListener((() =>
+        GetComponent<Button>().onClick.AddListener(() =>
         {
             GameMultyPlayer.Instance.ChangePlayerBodyId(bodyId);
-        }));
+        });
     }
 
     private void Start()

@@ -43,7 +43,7 @@ public class CharacterSelectPlayer : MonoBehaviour
         UpdatePlayer();
     }
 
-    private void GameMultyPlayer_OnPlayersDataNetworkListChanged(object sender, System.EventArgs e)
+    private void GameMultyPlayer_OnPlayersDataNetworkListChanged(object sender, EventArgs e)
     {
         UpdatePlayer();
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Unity.Collections;
 using Unity.Netcode;
 
-public partial struct PlayerData : System.IEquatable<PlayerData> , INetworkSerializable
+public partial struct PlayerData : IEquatable<PlayerData> , INetworkSerializable
 {
     public ulong clientId;
     public int bodyId;

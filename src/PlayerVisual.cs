@@ -17,6 +17,6 @@ public class PlayerVisual : MonoBehaviour
         {
             Destroy(body.GetChild(i).gameObject);
         }
-        GameObject outlook = Instantiate(newPlayerBody, body);
+        Instantiate(newPlayerBody, body);
     }
 }

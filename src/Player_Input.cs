@@ -29,11 +29,11 @@ public class Player_Input : NetworkBehaviour
         // Only the Game scene gets the playable map; every other scene uses "UnControl".
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Loader.Scene.Game.ToString())
         {
-            playerInput.SwitchCurrentActionMap("PlayerNomal".ToString());
+            playerInput.SwitchCurrentActionMap("PlayerNomal");
             
         }else
         {
-            playerInput.SwitchCurrentActionMap("UnControl".ToString());
+            playerInput.SwitchCurrentActionMap("UnControl");
         }
     }
 
@@ -49,7 +49,7 @@ public class Player_Input : NetworkBehaviour
     {
         // playerInput is null until Start, so a call made before then does nothing.
         if (playerInput)
-            playerInput.SwitchCurrentActionMap("PlayerNomal".ToString());
+            playerInput.SwitchCurrentActionMap("PlayerNomal");
 
     }
 
@@ -73,7 +73,7 @@ public class Player_Input : NetworkBehaviour
     public void Jump(InputAction.CallbackContext callback)
     {
         // True only in the performed phase; started and canceled both clear it.
-        jumpPressed = callback.performed ? true : false;
+        jumpPressed = callback.performed;
     }
 
     /// <summary>
