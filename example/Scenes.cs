@@ -46,7 +46,7 @@ public static partial class Program
             Add<RoomInfo>(info, "T_RoomName", Label("T_RoomName", info), "T_RoomCode", Field("T_RoomCode", info));
             Add<CharacterSelectReady>(Obj("CharacterSelectReady"));
             HostDisconnect();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameMultyPlayer.MAX_PLAYER_AMOUNT; i++)
             {
                 var slot = Obj("Slot" + i, null, new Vector3(i * 2, 0, 0));
                 var player = Obj("Player" + i, slot);

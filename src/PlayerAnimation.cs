@@ -8,7 +8,7 @@ public class PlayerAnimation : MonoBehaviour
     void Start()
     {
         // In the Game scene the CharacterController drives position, so root motion is turned off.
-        if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game")
+        if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Loader.Scene.Game.ToString())
         {
             SetApplyRootMotion(false);
         }

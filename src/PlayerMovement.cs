@@ -112,8 +112,8 @@ public class PlayerMovement : NetworkBehaviour
     public void SetPlayerTransform()
     {
         Debug.Log("SetPlayerTransform");
-        // Team 0 spawns at TeamASpawn; every other team value spawns at TeamBSpawn.
-        if (GameMultyPlayer.Instance.GetPlayerDataFromClientId(OwnerClientId).playerTeam == 0)
+        // TeamA spawns at TeamASpawn; every other team value spawns at TeamBSpawn.
+        if (GameMultyPlayer.Instance.GetPlayerDataFromClientId(OwnerClientId).playerTeam == Team.TeamA)
         {
             Power power = GameObject.FindGameObjectWithTag("TeamASpawn").GetComponent<Power>();
             transform.position = power.GetSpawnPosition();
