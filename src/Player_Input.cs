@@ -60,9 +60,9 @@ public class Player_Input : NetworkBehaviour
     /// <param name="callback"></param>
     public void Move(InputAction.CallbackContext callback)
     {
-        Vector2 temp = callback.ReadValue<Vector2>();
+        Vector2 moveInput = callback.ReadValue<Vector2>();
         // The 2D stick maps onto the XZ plane, with Y kept at 0.
-        moveDirection = new Vector3(temp.x, 0, temp.y);
+        moveDirection = new Vector3(moveInput.x, 0, moveInput.y);
     }
 
 

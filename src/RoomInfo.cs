@@ -10,9 +10,9 @@ public class RoomInfo : MonoBehaviour
     private void Start()
     {
         // Read once in Start; the text does not follow later changes to the lobby.
-        Lobby JoinLobby = GameLobby.Instance.GetRoom();
-        T_RoomName.text = "Room Name: " + JoinLobby.Name;
-        T_RoomCode.text = "Room Code: " + JoinLobby.LobbyCode;
+        Lobby joinedLobby = GameLobby.Instance.GetRoom();
+        T_RoomName.text = "Room Name: " + joinedLobby.Name;
+        T_RoomCode.text = "Room Code: " + joinedLobby.LobbyCode;
     }
 
 }

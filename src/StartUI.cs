@@ -77,9 +77,9 @@ public class StartUI : NetworkBehaviour
     {
         // Each warning is a fresh copy parented here and destroyed after 3 seconds, so rapid
         // clicks stack several copies.
-        GameObject temp = Instantiate(ui, transform);
-        temp.GetComponentInChildren<TextMeshProUGUI>().text = message;
-        Destroy(temp, 3f);
+        GameObject warning = Instantiate(ui, transform);
+        warning.GetComponentInChildren<TextMeshProUGUI>().text = message;
+        Destroy(warning, 3f);
     }
 
     void SetNickName(string inputNickName)
